@@ -165,7 +165,7 @@ namespace Sam3_Controls
 					parameters.Add(new SqlParameter("@ShowAllText", ShowAllText));
 				}
 
-				if (DataTextField == DataValueField) 
+				if (DataTextField == DataValueField && strSQL == "") 
 					strSQL += String.Format("SELECT distinct {0} FROM {1}", 
 											DataTextField, samDataTable); 
 				else 

@@ -32,7 +32,7 @@ namespace Sam3_Controls.Tests
 		}
 
 		[Fact]
-		public void DataDropDownListBindsDistinctValuesFilteredByExtraCondition()
+		public void DataDropDownListBindsDistinctValuesFilteredByExtraConditionUnderAHeader()
 		{
 			DataDropDownList list = new DataDropDownList { ConnectionString = Connection, DataTable = "Fruit",
 				DataTextField = "Name", DataValueField = "Name" };
@@ -42,6 +42,10 @@ namespace Sam3_Controls.Tests
 			list.ExtraCondition = "WHERE Name <> 'Pear'";
 			list.DataBind();
 			Assert.Equal(new[] { "Apple=Apple", "Plum=Plum" }, Items(list));
+
+			list.HeaderText = "Pick a fruit";
+			list.DataBind();
+			Assert.Equal(new[] { "Apple=Apple", "Pick a fruit=Pick a fruit", "Plum=Plum" }, Items(list));
 		}
 
 		[Fact]
