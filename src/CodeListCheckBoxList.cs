@@ -12,7 +12,7 @@ namespace Sam3_Controls
 	/// <summary>
 	/// Custom Control that creates a check box list bound to a code list.
 	/// </summary>   
-	[DefaultProperty("Text"), ToolboxData( "<{0}:CodeListCheckBoxList.cs runat=server></{0}:CodeListCheckBoxList.cs>" )]
+	[DefaultProperty("Text"), ToolboxData( "<{0}:CodeListCheckBoxList runat=server></{0}:CodeListCheckBoxList>" )]
 	public class CodeListCheckBoxList: CheckBoxList 
 	{ 
 		private string samConnectionString; 
@@ -142,10 +142,10 @@ namespace Sam3_Controls
 			if (DataValueField.Trim() == "")  
 				ErrMsg += ", DataValueField"; 
 
-			if (samCategoryValue.Trim() == "")  
+			if (samCategoryValue == null || samCategoryValue.Trim() == "")  
 				ErrMsg += ", CategoryValue"; 
 
-			if (samConnectionString.Trim() == "") 
+			if (samConnectionString == null || samConnectionString.Trim() == "") 
 				ErrMsg += ", ConnectionString"; 
 
 

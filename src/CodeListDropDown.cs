@@ -213,10 +213,10 @@ namespace Sam3_Controls
 			if (DataValueField.Trim() == "")  
 				ErrMsg += ", DataValueField"; 
 
-			if (samCategoryValue.Trim() == "")  
+			if (samCategoryValue == null || samCategoryValue.Trim() == "")  
 				ErrMsg += ", CategoryValue"; 
  
-			if (samConnectionString.Trim() == "") 
+			if (samConnectionString == null || samConnectionString.Trim() == "") 
 				ErrMsg += ", ConnectionString"; 
 
 

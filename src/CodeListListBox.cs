@@ -12,7 +12,7 @@ namespace Sam3_Controls
 	/// <summary>
 	/// Custom Control that creates a list box bound to a code list.
 	/// </summary> 
-	[DefaultProperty("Text"), ToolboxData( "<{0}:CodeListRadioButtonList runat=server></{0}:CodeListRadioButtonList>" )]
+	[DefaultProperty("Text"), ToolboxData( "<{0}:CodeListListBox runat=server></{0}:CodeListListBox>" )]
 	public class CodeListListBox: ListBox
 	{
 		private string samConnectionString; 
@@ -122,10 +122,10 @@ namespace Sam3_Controls
 			if (DataValueField.Trim() == "")  
 				ErrMsg += ", DataValueField"; 
 
-			if (samCategoryValue.Trim() == "")  
+			if (samCategoryValue == null || samCategoryValue.Trim() == "")  
 				ErrMsg += ", CategoryValue"; 
 
-			if (samConnectionString.Trim() == "") 
+			if (samConnectionString == null || samConnectionString.Trim() == "") 
 				ErrMsg += ", ConnectionString"; 
 
 

@@ -135,10 +135,10 @@ namespace Sam3_Controls
 			if (DataValueField.Trim() == "")  
 				ErrMsg += ", DataValueField"; 
 
-			if (samCategoryValue.Trim() == "")  
+			if (samCategoryValue == null || samCategoryValue.Trim() == "")  
 				ErrMsg += ", CategoryValue"; 
 
-			if (samConnectionString.Trim() == "") 
+			if (samConnectionString == null || samConnectionString.Trim() == "") 
 				ErrMsg += ", ConnectionString"; 
 
 

@@ -216,10 +216,10 @@ namespace Sam3_Controls
 			if (DataValueField.Trim() == "")  
 				ErrMsg += ", DataValueField"; 
 
-			if (samDataTable.Trim() == "")  
+			if (samDataTable == null || samDataTable.Trim() == "")  
 				ErrMsg += ", DataTable"; 
 
-			if (samConnectionString.Trim() == "") 
+			if (samConnectionString == null || samConnectionString.Trim() == "") 
 				ErrMsg += ", ConnectionString"; 
 
 

@@ -24,7 +24,7 @@ namespace Sam3_Controls
 			} 
 			set 
 			{ 
-				ViewState["Text"] = value.Replace("\n","<br>");  
+				ViewState["Text"] = (value == null) ? null : value.Replace("\n","<br>");  
 			}
 		}
 	}
