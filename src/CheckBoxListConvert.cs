@@ -21,7 +21,7 @@ namespace Sam3_Controls
  
 		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context) 
 		{		 
-			System.Collections.ArrayList  strToolTip= new System.Collections.ArrayList ();  
+			ArrayList checkBoxListIds = new ArrayList();  
 
 			foreach( Control c in context.Container.Components )
 			{ 
@@ -32,11 +32,11 @@ namespace Sam3_Controls
 					{ 
 						if ( c.ID.StartsWith("_ctl") ) 
 						{ 
-							strToolTip.Add(c.ID.Remove(0, c.ID.ToString().IndexOf('_',1) +1));   //removes up to second instance of _ from string
+							checkBoxListIds.Add(c.ID.Remove(0, c.ID.IndexOf('_',1) +1));   //removes up to second instance of _ from string
 						}
 						else 
 						{ 
-							strToolTip.Add(c.ID);
+							checkBoxListIds.Add(c.ID);
 						} 
 					} 
 				} 
@@ -46,7 +46,7 @@ namespace Sam3_Controls
 				} 
 			 
 			} 
-			return new StandardValuesCollection(strToolTip);
+			return new StandardValuesCollection(checkBoxListIds);
 		} 
 	}
 }
