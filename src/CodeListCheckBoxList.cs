@@ -90,7 +90,7 @@ namespace Sam3_Controls
 
 		public override void DataBind() 
 		{
-			System.String strSQL ="";
+			string strSQL ="";
 
 			try 
 			{

@@ -12,8 +12,6 @@ namespace Sam3_Controls
 	[DefaultProperty("Text"), ToolboxData("<{0}:Label runat=\"server\"></{0}:Label>")]
 	public class LabelConvert : Label
 	{
-		private string samText;
-
 		[Category("Data"), DefaultValue(""), Bindable(true)]
 		public override string Text
 		{
